@@ -84,8 +84,8 @@ public class Bmamas : Script
                 return false;
             }
             Ped p = trackedPeds[pos.pos.ToString()].getPed();
-            // getPed is dereferenced unchecked, so a failed spawn stored here would throw.
-            return p.IsInCombat || p.IsInjured || p.IsDead;
+            // A slot whose ped failed to spawn holds null and raises no trouble.
+            return p != null && (p.IsInCombat || p.IsInjured || p.IsDead);
         });
     }
 
@@ -139,9 +139,9 @@ public class Bmamas : Script
 
     private void handlePedSpawn(PedHash[] hashOptions, Vector3 pos, float heading, SpawnedPed.PedInitActions actions)
     {
-        // Respawns only for an empty slot or a ped that no longer exists, so re-entering keeps
-        // live peds.
-        if (!trackedPeds.ContainsKey(pos.ToString()) || !trackedPeds[pos.ToString()].getPed().Exists())
+        // Respawns only for an empty slot, a ped that failed to spawn or one that no longer exists,
+        // so re-entering keeps live peds.
+        if (!trackedPeds.ContainsKey(pos.ToString()) || trackedPeds[pos.ToString()].getPed()?.Exists() != true)
         {
             trackedPeds[pos.ToString()] = new SpawnedPed(hashOptions, pos, heading, actions);
         }
@@ -199,11 +199,10 @@ public class Bmamas : Script
         int currentState = Function.Call<int>((Hash)2822294085854325189L);
         if (currentState == 35 && this.trackedPeds.Count > 0)
         {
-            // getPed is called without a null check, so a slot whose ped failed to spawn would
-            // throw here.
+            // A slot whose ped failed to spawn holds null and has nothing to delete.
             foreach (KeyValuePair<string, SpawnedPed> entry in this.trackedPeds)
             {
-                entry.Value.getPed().Delete();
+                entry.Value.getPed()?.Delete();
             }
             this.trackedPeds.Clear();
         }
@@ -238,7 +237,7 @@ public class Bmamas : Script
                     // handlePedSpawn reuses any still existing.
                     foreach (KeyValuePair<string, SpawnedPed> entry in this.trackedPeds)
                     {
-                        entry.Value.getPed().MarkAsNoLongerNeeded();
+                        entry.Value.getPed()?.MarkAsNoLongerNeeded();
                     }
                     this.isTrouble = false;
                 },

@@ -101,8 +101,15 @@ namespace GTA
         /// <summary>The peds that exist, in the order they were created.</summary>
         public static List<Ped> Peds { get; } = new List<Ped>();
 
+        /// <summary>How many peds the world holds; past it CreatePed fails and returns null.</summary>
+        public static int PedLimit { get; set; } = int.MaxValue;
+
         public static Ped CreatePed(PedHash model, Vector3 position, float heading)
         {
+            if (Peds.Count >= PedLimit)
+            {
+                return null;
+            }
             Ped ped = new Ped(model, position);
             Peds.Add(ped);
             return ped;

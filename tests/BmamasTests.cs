@@ -25,6 +25,7 @@ public class BmamasTests
     public BmamasTests()
     {
         World.Peds.Clear();
+        World.PedLimit = int.MaxValue;
         Function.Calls.Clear();
         Function.Returns.Clear();
         Notification.Tickers.Clear();
@@ -87,6 +88,28 @@ public class BmamasTests
         Assert.Equal(5, World.Peds.Count);
         Assert.Equal(kept, World.Peds.Take(4));
         Assert.Equal(new Vector3(-1387.313f, -585.0936f, 29.16124f), World.Peds[4].Position);
+    }
+
+    [Fact]
+    public void SlotsWhosePedFailedToSpawnBreakNoTickAndAreRetriedOnReEntry()
+    {
+        World.PedLimit = 3;
+        this.run(inBoundary);
+        World.Peds[1].IsInCombat = true;
+        this.run(inBoundary);
+        Assert.True(this.doorsLocked());
+
+        this.run(outside);
+        Assert.All(World.Peds, p => Assert.True(p.IsNoLongerNeeded));
+        Assert.False(this.doorsLocked());
+
+        World.PedLimit = 4;
+        this.run(inBoundary);
+        Assert.Equal(new Vector3(-1381.331f, -620.1325f, 29.93445f), World.Peds[3].Position);
+
+        Function.Returns[State] = 35;
+        this.run(inBoundary);
+        Assert.Empty(World.Peds);
     }
 
     [Fact]
