@@ -61,10 +61,11 @@ public class Bmamas : Script
         this.Tick += onTick;
         this.Interval = 1;
 
-        // The yaw passes straight to Math.Cos and Math.Sin, which read it as radians.
-        boundaryBox = new RotatedBox(boundaryMinPos, boundaryMaxPos, -147.1f);
-        interiorBox = new RotatedBox(interiorMinPos, interiorMaxPos, -147.1f);
-        entryBox = new RotatedBox(entryMinPos, entryMaxPos, -147.1f);
+        // The club's heading of -147.1 degrees, in the radians that RotatedBox takes.
+        float yawRadians = -147.1f * (float)Math.PI / 180f;
+        boundaryBox = new RotatedBox(boundaryMinPos, boundaryMaxPos, yawRadians);
+        interiorBox = new RotatedBox(interiorMinPos, interiorMaxPos, yawRadians);
+        entryBox = new RotatedBox(entryMinPos, entryMaxPos, yawRadians);
     }
 
     /* TROUBLE HANDLING*/
