@@ -78,13 +78,13 @@ public class Bmamas : Script
         }
         // Latches: once any guard reports trouble it stays true until the player re-enters or
         // leaves the boundary.
-        this.isTrouble = PedPositionsBouncer.Any(pos =>
+        this.isTrouble = PedPositionsBouncer.Any(spawn =>
         {
-            if (!trackedPeds.ContainsKey(pos.pos.ToString()))
+            if (!trackedPeds.ContainsKey(spawn.pos.ToString()))
             {
                 return false;
             }
-            Ped p = trackedPeds[pos.pos.ToString()].getPed();
+            Ped p = trackedPeds[spawn.pos.ToString()].getPed();
             // A slot whose ped failed to spawn holds null and raises no trouble.
             return p != null && (p.IsInCombat || p.IsInjured || p.IsDead);
         });
