@@ -130,7 +130,7 @@ public class Bmamas : Script
 
     /* BUILDING AREA HANDLING */
 
-    private bool isPlayerInBoundary(RotatedBox box)
+    private bool isPlayerInBox(RotatedBox box)
     {
         Vector3 playerPos = Game.Player.Character.Position;
         return box.Contains(playerPos);
@@ -160,7 +160,7 @@ public class Bmamas : Script
         Action whileEntered = null,
         Action whileExited = null)
     {
-        bool isInside = isPlayerInBoundary(box);
+        bool isInside = isPlayerInBox(box);
 
         if (!hasEntered && isInside)
         {
